@@ -1,0 +1,49 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Fader : MonoBehaviour {
+    public string NextScene;
+    public float FadeTimer = 3.0f;
+
+    private SpriteRenderer imageSpriteRenderer;
+
+    void Start () {
+        imageSpriteRenderer = GetComponent<SpriteRenderer>();
+        imageSpriteRenderer.color = new Color(1, 1, 1, 0);
+        StartCoroutine(FadeIn());
+    }
+	
+    void Update() {
+	 
+    }
+
+	IEnumerator FadeIn()
+    {
+        float timer = 0.0f;
+        while (timer <= FadeTimer) {
+            timer += Time.deltaTime;
+            // Equals timer / FadeTimer. With FadeTimer 3, alpha reaches 1 after three seconds.
+            float alpha = (100/FadeTimer) * timer / 100;
+            imageSpriteRenderer.color = new Color(1, 1, 1, 0 + alpha);
+            yield return null;
+        }
+        StartCoroutine(FadeOut());
+    }
+
+    IEnumerator FadeOut() {
+        float timer = 0.0f;
+        while (timer <= FadeTimer) {
+            timer += Time.deltaTime;
+            // Alpha falls by one per second whatever FadeTimer is, while the loop still runs for
+            // FadeTimer seconds.
+            imageSpriteRenderer.color = new Color(1, 1, 1, 1 - timer);
+            yield return null;
+        }
+
+        // An empty NextScene leaves the current scene loaded after the fade.
+        if (!string.IsNullOrEmpty(NextScene)) {
+            SceneManager.LoadScene(NextScene);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Player : MonoBehaviour {
+
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}
