@@ -41,16 +41,19 @@ public class DynamicGameMusic : MonoBehaviour {
         // The count is not bounded and can go below zero. The distortion formula clamps the
         // result.
         _numberOfCops++;
+        updateDistortionFilter();
     }
 
     public void DecreaseDistortion()
     {
         _numberOfCops--;
+        updateDistortionFilter();
     }
 
     public void ResetDistortion()
     {
         _numberOfCops = 0;
+        updateDistortionFilter();
     }
 
     void updateDistortionFilter()

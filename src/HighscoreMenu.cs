@@ -159,6 +159,9 @@ public class HighscoreMenu : MonoBehaviour {
             highscoreList.Add(new HighscoreEntry("Error " + ex.Message, 0));
         }
 
+        // Top score before the player's score goes in
+        int topScore = highscoreList.Count > 0 ? highscoreList[0].Score : 0;
+
         // Try to find user
         HighscoreEntry user = highscoreList.Find(r => r.Name.Equals(_userID));
 
@@ -178,7 +181,7 @@ public class HighscoreMenu : MonoBehaviour {
         // Update local highscore file
         createLocalFile(highscoreList);
 
-        if (_playerScore == 666 || _playerScore > highscoreList[0].Score)
+        if (_playerScore == 666 || _playerScore > topScore)
         {
             PlayerPrefs.SetInt("ZombieMode", 1);
             Camera.main.GetComponent<PhotoFilter>().enabled = true;

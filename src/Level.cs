@@ -242,6 +242,7 @@ public class Level : MonoBehaviour {
         if (_elapsedSpawnTimer >= _spawnTimer)
         {
             _elapsedSpawnTimer = 0.0f;
+            _numberOfCars = FindObjectsOfType<AICar>().Length;
             if (_numberOfCars < GetCurrentDifficultyLevel().MaxNoOfCars && !_isGameOver)
             {
                 spawnCar();
