@@ -113,7 +113,7 @@ public class PlayerCar : MonoBehaviour {
             return;
         }
 
-        if (carCollObject != null && carCollObject.enabled && IsActive)
+        if (carCollObject != null && carCollObject.enabled && IsActive && otherCarObject == null)
         {
             if (carCollObject.IsDeadly)
             {

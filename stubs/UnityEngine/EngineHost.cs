@@ -24,6 +24,9 @@ namespace UnityEngine
 
         public static string ActiveScene { get; private set; }
 
+        /// <summary>How many scenes have been loaded, so that the host sees a scene loaded again.</summary>
+        public static int SceneLoads { get; private set; }
+
         /// <summary>Exceptions the scripts threw; the engine logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -64,6 +67,7 @@ namespace UnityEngine
             foreach (var g in _objects.ToList()) DestroyNow(g);
             _objects.Clear(); _destroys.Clear(); _coroutines.Clear(); _contacts.Clear();
             ActiveScene = name;
+            SceneLoads++;
             _building = true;
             try { _scenes[name](); }
             finally { _building = false; }
