@@ -19,7 +19,7 @@ public static class Scenes
         EngineHost.RegisterScene("Help", help);
         EngineHost.RegisterScene("Menu", () => Label("Menu", "Play | Settings | Highscore", null));
         EngineHost.RegisterScene("Settings", settings);
-        EngineHost.RegisterScene("Game", game);
+        EngineHost.RegisterScene("Game", Game);
         EngineHost.RegisterScene("Highscore", highscore);
 
         EngineHost.RegisterResource("Loot", EngineHost.Prefab(() =>
@@ -127,7 +127,7 @@ public static class Scenes
         mainCamera();
     }
 
-    static void game()
+    public static void Game()
     {
         var level = Make("Level").AddComponent<Level>();
         var cam = mainCamera();
