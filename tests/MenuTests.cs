@@ -168,6 +168,17 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void AnUnreadableScoreFileShowsTheErrorAndIsWrittenAgain()
+    {
+        PlayerPrefs.SetString("Username", "Alice");
+        File.WriteAllText(new HighscoreFile().LocalFilenameNormal, "not encrypted");
+        Load("Highscore");
+        Step();
+        Assert.Contains(table(), line => line.StartsWith("Error "));
+        Assert.Contains("Alice;0", new SimplerAES().Decrypt(File.ReadAllText(new HighscoreFile().LocalFilenameNormal)));
+    }
+
+    [Fact]
     public void ZombieModeKeepsItsOwnScoreFiles()
     {
         PlayerPrefs.SetInt("ZombieMode", 1);

@@ -185,6 +185,9 @@ public class RaceTests : GameTest
         Assert.Equal(2, car.Lifes);
         var loot = Assert.Single(FindAll<Loot>());
         Assert.NotNull(loot.transform.parent.GetComponent<LootSpawn>());
+        Vector3 facing = loot.transform.forward;
+        Step();
+        Assert.NotEqual(facing, loot.transform.forward);
         var arrow = Assert.Single(Go("LootUI").GetComponentsInChildren<Image>());
         Assert.Equal(1f, arrow.color.a);
         car.transform.position = loot.transform.position + new Vector3(0, 0, 30);

@@ -65,7 +65,7 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             foreach (var g in _objects.ToList()) DestroyNow(g);
-            _objects.Clear(); _destroys.Clear(); _coroutines.Clear(); _contacts.Clear();
+            _objects.Clear(); _destroys.Clear(); _coroutines.Clear(); _contacts.Clear(); GUI.Labels.Clear();
             ActiveScene = name;
             SceneLoads++;
             _building = true;
