@@ -14,7 +14,7 @@ namespace UnityEngine
         private static readonly List<GameObject> _objects = new List<GameObject>();
         private static readonly List<KeyValuePair<Object, float>> _destroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        private static readonly HashSet<Tuple<Collider, Collider>> _contacts = new HashSet<Tuple<Collider, Collider>>();
+        private static readonly HashSet<Tuple<int, int>> _contacts = new HashSet<Tuple<int, int>>();
         private static bool _building;
         private static bool _buildingPrefab;
         private static string _pendingScene;
@@ -301,7 +301,7 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if (a.gameObject == b.gameObject || (a.attachedRigidbody == null && b.attachedRigidbody == null)) continue;
-                    var key = Tuple.Create(a, b);
+                    var key = Tuple.Create(a.GetInstanceID(), b.GetInstanceID());
                     if (!a.Overlaps(b))
                     {
                         _contacts.Remove(key);
