@@ -55,6 +55,12 @@ public class AICar : MonoBehaviour {
                     noOfTurns = 0;
                 }
 
+                // The turn limit is the crossing's own.
+                Crossing parentCrossing = crossing.GetComponentInParent<Crossing>();
+                if (parentCrossing != null) {
+                    maxNoOfTurns = parentCrossing.MaxNumberOfTurns;
+                }
+
                 // Integer Random.Range excludes the upper bound, so idx is always a valid index.
                 int idx = Random.Range(0, crossing.Directions.Length);
                 Vector3 newDir = crossing.TransformedDirection(crossing.Directions[idx]);

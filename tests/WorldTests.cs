@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Colorful;
 using ProGrids;
@@ -66,7 +67,7 @@ public class WorldTests : GameTest
         var back = SpawnAI(600, 0);
         Run(1f);
         Assert.InRange(back.transform.position.z, -1f, 0f);
-        Object.Destroy(front.gameObject);
+        UnityEngine.Object.Destroy(front.gameObject);
         Run(0.5f);
         Assert.True(back.transform.position.z < -5f);
     }
@@ -82,6 +83,24 @@ public class WorldTests : GameTest
         Assert.True(Vector3.Distance(Vector3.left, -ai.transform.forward) < 0.001f);
         Assert.Equal(-20f, ai.transform.position.z, 2);
         Assert.True(ai.transform.position.x < 690f);
+    }
+
+    [Fact]
+    public void AICarKeepsItsHeadingPastTheTurnLimitOfItsCrossing()
+    {
+        Load("Game");
+        var crossing = Scenes.Make("Crossing", null, 1000, 0).AddComponent<Crossing>();
+        crossing.One = crossing.Two = new TrafficLight[0];
+        crossing.MaxNumberOfTurns = 0;
+        Action<float, float, Vector3> node = (x, z, exit) =>
+            Scenes.Box(Scenes.Make("Node", crossing.transform, x, z), 2, true).gameObject.AddComponent<AINode>().Directions = new[] { exit, exit };
+        node(1000, -20, Vector3.left);
+        node(980, -20, Vector3.back);
+        node(980, -40, Vector3.left);
+        var ai = SpawnAI(1000, 0);
+        Run(4f);
+        Assert.True(Vector3.Distance(Vector3.back, -ai.transform.forward) < 0.001f);
+        Assert.Equal(980f, ai.transform.position.x, 2);
     }
 
     [Fact]
