@@ -294,7 +294,7 @@ namespace UnityEngine
         /// <summary>Sends OnTriggerEnter or OnCollisionEnter to both objects when two colliders begin to overlap.</summary>
         private static void contacts()
         {
-            var colliders = SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<Collider>()).ToList();
+            var colliders = Colliders().ToList();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
