@@ -10,8 +10,6 @@ using UnityStandardAssets.ImageEffects;
 /// </summary>
 public static class Scenes
 {
-    public static readonly string[] Names = { "Logo", "Login", "Help", "Menu", "Settings", "Game", "Highscore" };
-
     public static void Register()
     {
         EngineHost.RegisterScene("Logo", () => Make("Logo").AddComponent<SpriteRenderer>().gameObject.AddComponent<LogoStart>());
@@ -230,8 +228,9 @@ public static class Scenes
 
         var portal = Box(Make("Portal", null, 100, 0), 5, true).gameObject.AddComponent<Portal>();
         portal.Exit = Box(Make("PortalExit", null, 300, 0), 5, true).gameObject.AddComponent<Portal>();
-        Make("Wreck", null, -100, -50).AddComponent<DestroyedCar>().GetComponent<AICarExplosion>().CarExplosion = explosion;
-        Box(GameObject.Find("Wreck"), 4, false);
+        var wreck = Make("Wreck", null, -100, -50);
+        Box(wreck, 4, false);
+        wreck.AddComponent<DestroyedCar>().GetComponent<AICarExplosion>().CarExplosion = explosion;
         Make("StreetLight", null, 20, -50).AddComponent<Light>().gameObject.AddComponent<LightFlicker>();
         var heli = Make("HelicopterCamera", null, 0, 50).AddComponent<Camera>();
         heli.gameObject.AddComponent<HelicopterCamera>();
