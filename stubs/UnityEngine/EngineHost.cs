@@ -33,11 +33,10 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene, resource, input and time; PlayerPrefs reload from the data folder.</summary>
         public static void Reset()
         {
-            foreach (var g in _objects.ToList()) DestroyNow(g);
-            _scenes.Clear(); _resources.Clear(); _objects.Clear(); _destroys.Clear(); _coroutines.Clear(); _contacts.Clear();
-            Errors.Clear();
+            clearScene();
+            _scenes.Clear(); _resources.Clear(); Errors.Clear();
             _pendingScene = null; ActiveScene = null;
-            Time.Reset(); Input.Reset(); InControl.InputManager.Reset(); PlayerPrefs.Reload(); GUI.Labels.Clear();
+            Time.Reset(); Input.Reset(); InControl.InputManager.Reset(); PlayerPrefs.Reload();
             UI.Button.Selected = null;
             QualitySettings.SetQualityLevel(0);
             Random.InitState(0);
@@ -64,14 +63,19 @@ namespace UnityEngine
         /// <summary>Replaces every object with the registered scene, then wakes its objects in the order they were made.</summary>
         public static void LoadScene(string name)
         {
-            foreach (var g in _objects.ToList()) DestroyNow(g);
-            _objects.Clear(); _destroys.Clear(); _coroutines.Clear(); _contacts.Clear(); GUI.Labels.Clear();
+            clearScene();
             ActiveScene = name;
             SceneLoads++;
             _building = true;
             try { _scenes[name](); }
             finally { _building = false; }
             foreach (var g in _objects.ToList()) Wake(g, false);
+        }
+
+        private static void clearScene()
+        {
+            foreach (var g in _objects.ToList()) DestroyNow(g);
+            _objects.Clear(); _destroys.Clear(); _coroutines.Clear(); _contacts.Clear(); GUI.Labels.Clear();
         }
 
         internal static void RequestScene(string name) { _pendingScene = name; }
