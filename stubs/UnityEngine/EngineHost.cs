@@ -299,12 +299,13 @@ namespace UnityEngine
         private static void contacts()
         {
             var colliders = Colliders().ToList();
+            var moving = colliders.Select(c => c.attachedRigidbody != null).ToList();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (a.gameObject == b.gameObject || (a.attachedRigidbody == null && b.attachedRigidbody == null)) continue;
+                    if (a.gameObject == b.gameObject || (!moving[i] && !moving[j])) continue;
                     var key = Tuple.Create(a.GetInstanceID(), b.GetInstanceID());
                     if (!a.Overlaps(b))
                     {
