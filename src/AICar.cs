@@ -66,7 +66,7 @@ public class AICar : MonoBehaviour {
                 Vector3 newDir = crossing.TransformedDirection(crossing.Directions[idx]);
                 // A U-turn or going over the turn limit is refused and the car keeps its heading,
                 // unless the node offers only one direction.
-                if ((newDir != -transform.forward && noOfTurns <= maxNoOfTurns)
+                if ((newDir != transform.forward && noOfTurns <= maxNoOfTurns)
                     || crossing.Directions.Length == 1) {
                     // Snaps to the node centre on x and z and keeps the height, so the car stays
                     // in lane after turning.

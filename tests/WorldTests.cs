@@ -86,6 +86,18 @@ public class WorldTests : GameTest
     }
 
     [Fact]
+    public void AICarRefusesTheWayBackAtANodeAndKeepsItsHeading()
+    {
+        Load("Game");
+        var node = Scenes.Box(Scenes.Make("Node", null, 1100, -20), 2, true).gameObject.AddComponent<AINode>();
+        node.Directions = new[] { Vector3.forward, Vector3.forward };
+        var ai = SpawnAI(1100, 0);
+        Run(2f);
+        Assert.True(Vector3.Distance(Vector3.back, -ai.transform.forward) < 0.001f);
+        Assert.True(ai.transform.position.z < -25f);
+    }
+
+    [Fact]
     public void AICarKeepsItsHeadingPastTheTurnLimitOfItsCrossing()
     {
         Load("Game");
