@@ -4,6 +4,7 @@ using System.Linq;
 using InControl;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
 using Xunit;
 
 public class MenuTests : GameTest
@@ -119,6 +120,14 @@ public class MenuTests : GameTest
         menu.ButtonMenu();
         Step();
         Assert.Equal("Menu", Scene);
+        // The next run of the game on the same data folder keeps VFX High.
+        EngineHost.Reset();
+        Scenes.Register();
+        Load("Game");
+        Step();
+        var tiltShift = Camera.main.GetComponent<TiltShift>();
+        Assert.True(tiltShift.enabled);
+        Assert.Equal(TiltShift.TiltShiftQuality.High, tiltShift.quality);
     }
 
     private string[] table() { return TextOf("Table").Split('\n', StringSplitOptions.RemoveEmptyEntries); }

@@ -30,7 +30,7 @@ namespace UnityEngine
         /// <summary>Exceptions the scripts threw; the engine logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
-        /// <summary>Forgets every object, scene, resource, input and time; PlayerPrefs reload from the data folder.</summary>
+        /// <summary>Forgets every object, scene, resource, input and time; PlayerPrefs and the quality level come from the data folder.</summary>
         public static void Reset()
         {
             clearScene();
@@ -38,7 +38,6 @@ namespace UnityEngine
             _pendingScene = null; ActiveScene = null;
             Time.Reset(); Input.Reset(); InControl.InputManager.Reset(); PlayerPrefs.Reload();
             UI.Button.Selected = null;
-            QualitySettings.SetQualityLevel(0);
             Random.InitState(0);
         }
 

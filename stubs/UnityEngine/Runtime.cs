@@ -124,13 +124,20 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The quality level, kept in the data folder beside the preferences from one run to the next; 4 before any choice.</summary>
     public static class QualitySettings
     {
-        private static int _level;
         public static int vSyncCount;
 
-        public static int GetQualityLevel() { return _level; }
-        public static void SetQualityLevel(int index) { _level = index; }
+        private static string file { get { return Path.Combine(Application.persistentDataPath, "QualityLevel.txt"); } }
+
+        public static int GetQualityLevel() { return File.Exists(file) ? int.Parse(File.ReadAllText(file)) : 4; }
+
+        public static void SetQualityLevel(int index)
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(file, index.ToString());
+        }
     }
 
     public static class Screen
