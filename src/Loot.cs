@@ -48,6 +48,10 @@ public class Loot : MonoBehaviour
         if (player != null)
         {
             transform.Rotate(Vector3.up, rotationSpeed * Time.deltaTime); // rotate the Loot
+            if (arrow == null)
+            {
+                return;
+            }
 
             // if Loot is to close...
             if (Vector3.Distance(player.transform.position, transform.position) < 40) // veriable for min distance
@@ -62,7 +66,7 @@ public class Loot : MonoBehaviour
                 float distance = distVector.magnitude;
                 var normalizedVector = distVector / distance;
                 // rotate Arrow
-                Quaternion q = Quaternion.FromToRotation(new Vector2(transform.position.x, transform.position.z),
+                Quaternion q = Quaternion.FromToRotation(Vector3.up,
                     new Vector2(normalizedVector.x, normalizedVector.z));
                 arrow.transform.localPosition = new Vector2(normalizedVector.x, normalizedVector.z) * lootDisplayRadius;
                 arrow.transform.localRotation = q;
@@ -80,7 +84,10 @@ public class Loot : MonoBehaviour
     public void Collect()
     {
         LootSpawnPoint.SpawnCop();
-        Destroy(arrow.gameObject);
+        if (arrow != null)
+        {
+            Destroy(arrow.gameObject);
+        }
         level.Loot.Remove(this);
         Destroy(gameObject);
     }

@@ -190,6 +190,8 @@ public class RaceTests : GameTest
         Assert.NotEqual(facing, loot.transform.forward);
         var arrow = Assert.Single(Go("LootUI").GetComponentsInChildren<Image>());
         Assert.Equal(1f, arrow.color.a);
+        Vector3 pointing = arrow.transform.localRotation * Quaternion.AngleAxis(45, Vector3.forward) * Vector3.up;
+        Assert.True(Vector3.Distance(arrow.transform.localPosition.normalized, pointing) < 0.01f);
         car.transform.position = loot.transform.position + new Vector3(0, 0, 30);
         Step();
         Assert.Equal(0f, arrow.color.a);
@@ -206,10 +208,11 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void AtMostThreeLootsLieAtOnceAndLivesStayAtThree()
+    public void AtMostThreeLootsLieAtOnceAndLivesStayAtThreeEvenWithTheArrowsHidden()
     {
         RegisterGame(level => level.DifficultyLevels[1].LootTimer = 0.1f);
         var car = StartRace();
+        Go("LootUI").SetActive(false);
         Run(1f);
         Assert.Equal(3, FindAll<Loot>().Length);
         car.transform.position = FindAll<Loot>()[0].transform.position;
