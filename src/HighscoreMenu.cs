@@ -131,6 +131,7 @@ public class HighscoreMenu : MonoBehaviour {
     private List<HighscoreEntry> updateHighscoresLocal()
     {
         var highscoreList = new List<HighscoreEntry>();
+        bool readFailed = false;
         try
         {
             // Create HighscoreFile if it doesn't exist
@@ -157,6 +158,7 @@ public class HighscoreMenu : MonoBehaviour {
         catch (Exception ex)
         {
             highscoreList.Add(new HighscoreEntry("Error " + ex.Message, 0));
+            readFailed = true;
         }
 
         // Top score before the player's score goes in
@@ -178,8 +180,11 @@ public class HighscoreMenu : MonoBehaviour {
         // Sort highscores DESC
         highscoreList.Sort((c1, c2) => c2.Score.CompareTo(c1.Score));
 
-        // Update local highscore file
-        createLocalFile(highscoreList);
+        // Update local highscore file, unless it could not be read
+        if (!readFailed)
+        {
+            createLocalFile(highscoreList);
+        }
 
         if (_playerScore == 666 || _playerScore > topScore)
         {

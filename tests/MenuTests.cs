@@ -177,14 +177,14 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AnUnreadableScoreFileShowsTheErrorAndIsWrittenAgain()
+    public void AnUnreadableScoreFileShowsTheErrorAndIsKept()
     {
         PlayerPrefs.SetString("Username", "Alice");
         File.WriteAllText(new HighscoreFile().LocalFilenameNormal, "not encrypted");
         Load("Highscore");
         Step();
         Assert.Contains(table(), line => line.StartsWith("Error "));
-        Assert.Contains("Alice;0", new SimplerAES().Decrypt(File.ReadAllText(new HighscoreFile().LocalFilenameNormal)));
+        Assert.Equal("not encrypted", File.ReadAllText(new HighscoreFile().LocalFilenameNormal));
     }
 
     [Fact]
