@@ -6,11 +6,11 @@ public class AICarExplosion : MonoBehaviour {
     public float ExplosionTime = 1;
 
     /// <summary>
-    /// Spawns the effect, removes it after one second, and destroys this car.
+    /// Spawns the effect, removes it after ExplosionTime seconds, and destroys this car.
     /// </summary>
     public void Explode() {
         GameObject explosion = Instantiate(CarExplosion, transform.position, transform.rotation) as GameObject;
-        Destroy(explosion, 1);
+        Destroy(explosion, ExplosionTime);
         Destroy(gameObject);
     }
 }

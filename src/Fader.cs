@@ -35,9 +35,7 @@ public class Fader : MonoBehaviour {
         float timer = 0.0f;
         while (timer <= FadeTimer) {
             timer += Time.deltaTime;
-            // Alpha falls by one per second whatever FadeTimer is, while the loop still runs for
-            // FadeTimer seconds.
-            imageSpriteRenderer.color = new Color(1, 1, 1, 1 - timer);
+            imageSpriteRenderer.color = new Color(1, 1, 1, 1 - timer / FadeTimer);
             yield return null;
         }
 

@@ -266,7 +266,7 @@ public class Level : MonoBehaviour {
         {
             Image star = _copStars[_copStars.Count - 1];
             _copStars.Remove(star);
-            Destroy(star);
+            Destroy(star.gameObject);
         }
     }
 

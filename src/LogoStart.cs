@@ -34,7 +34,7 @@ public class LogoStart : MonoBehaviour {
         while (timer <= FadeTimer)
         {
             timer += Time.deltaTime;
-            imageSpriteRenderer.color = new Color(1, 1, 1, 1 - timer);
+            imageSpriteRenderer.color = new Color(1, 1, 1, 1 - timer / FadeTimer);
             yield return null;
         }
 

@@ -84,7 +84,7 @@ public class PlayerCarEffects : MonoBehaviour
     {
         if (_engineSmoke == null)
         {
-            _engineSmoke = Instantiate(EngineSmokeTemplate, transform.position + -transform.forward * 2 + transform.up, EngineFireTemplate.transform.rotation) as GameObject;
+            _engineSmoke = Instantiate(EngineSmokeTemplate, transform.position + -transform.forward * 2 + transform.up, EngineSmokeTemplate.transform.rotation) as GameObject;
             _engineSmoke.transform.parent = transform;
         }
     }
