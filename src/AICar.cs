@@ -96,7 +96,7 @@ public class AICar : MonoBehaviour {
         if (!_isCarInFront && redLight == null) {
             float speed = carSpeed;
 
-            moveStrait(speed);
+            moveStraight(speed);
         }
     }
 
@@ -121,7 +121,7 @@ public class AICar : MonoBehaviour {
         }
     }
 
-    void moveStrait(float speed) {
+    void moveStraight(float speed) {
         // With carSpeed 0.35 and multiplier 52 the car moves about 18.2 units per second.
         float nspeed = speed * _updateMod;
         rb.MovePosition(transform.position - transform.forward * nspeed * Time.deltaTime);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CameraDebugMovement : MonoBehaviour {
     private Vector3 Origin;
-    private Vector3 Diference;
+    private Vector3 Difference;
     private bool Drag = false;
     private Camera cam;
     // Use this for initialization
@@ -12,9 +12,9 @@ public class CameraDebugMovement : MonoBehaviour {
 
     void LateUpdate() {
         if (Input.GetMouseButton(0)) {
-            // Diference is the cursor's world offset from the camera, recomputed each frame while
+            // Difference is the cursor's world offset from the camera, recomputed each frame while
             // the button is held.
-            Diference = (Camera.main.ScreenToWorldPoint(Input.mousePosition)) - Camera.main.transform.position;
+            Difference = (Camera.main.ScreenToWorldPoint(Input.mousePosition)) - Camera.main.transform.position;
             if (Drag == false) {
                 Drag = true;
                 // Origin is captured once per drag, so subtracting the moving offset drags the
@@ -27,7 +27,7 @@ public class CameraDebugMovement : MonoBehaviour {
         }
 
         if (Drag == true) {
-            Vector3 pos = Origin - Diference;
+            Vector3 pos = Origin - Difference;
             // Height is pinned at 100 during a drag.
             Camera.main.transform.position = new Vector3(pos.x, 100f, pos.z);
         }

@@ -83,11 +83,11 @@ public class DynamicGameMusic : MonoBehaviour {
 
     IEnumerator endMusic() {
         float timer = 0.0f;
-        float increaseTimer = 2.0f;
+        float decreaseTimer = 2.0f;
 
-        while (timer <= increaseTimer) {
+        while (timer <= decreaseTimer) {
             timer += Time.deltaTime;
-            float val = (timer * 100) / (increaseTimer * 100);
+            float val = (timer * 100) / (decreaseTimer * 100);
             // Fades down to 0.05, not to silence, over two seconds.
             _audioSource.volume = Mathf.Lerp(_initialVolume, 0.05f, val);
             yield return null;

@@ -56,7 +56,7 @@ public class Level : MonoBehaviour {
     private float _fadeTimer = 0.2f;
 
     private LootSpawn[] _lootSpawnPoints;
-    private SpawnPoint[] _spawnPoint;
+    private SpawnPoint[] _spawnPoints;
     private GameObject _uiGame;
     private GameObject _lootTemplate;
     private GameObject _gameOverUI;
@@ -79,7 +79,7 @@ public class Level : MonoBehaviour {
 	    _uiGame = GameObject.Find("GameUI");
 
         DistanceTextInGame = GameObject.Find("GameDistanceText").GetComponent<Text>();
-        _spawnPoint = FindObjectsOfType(typeof(SpawnPoint)) as SpawnPoint[];
+        _spawnPoints = FindObjectsOfType(typeof(SpawnPoint)) as SpawnPoint[];
 	    _lootSpawnPoints = FindObjectsOfType(typeof(LootSpawn)) as LootSpawn[];
 	    _lootTemplate = Resources.Load<GameObject>("Loot");
 
@@ -208,8 +208,8 @@ public class Level : MonoBehaviour {
             _elapsedLootTime = 0.0f;
 
             LootSpawn spawnPoint = _lootSpawnPoints[Random.Range(0, _lootSpawnPoints.Length)];
-            GameObject loot = Instantiate(ZombieGroupTemplate, spawnPoint.transform.position, transform.rotation) as GameObject;
-            loot.transform.SetParent(spawnPoint.transform);
+            GameObject zombieGroup = Instantiate(ZombieGroupTemplate, spawnPoint.transform.position, transform.rotation) as GameObject;
+            zombieGroup.transform.SetParent(spawnPoint.transform);
         }
     }
 
@@ -218,7 +218,7 @@ public class Level : MonoBehaviour {
     /// </summary>
     void spawnCar()
     {
-        _spawnPoint[Random.Range(0, _spawnPoint.Length)].SpawnCar(CarTemplates[Random.Range(0, CarTemplates.Length)]);
+        _spawnPoints[Random.Range(0, _spawnPoints.Length)].SpawnCar(CarTemplates[Random.Range(0, CarTemplates.Length)]);
     }
 
     void showGameOverUI()

@@ -275,12 +275,12 @@ public class PlayerCar : MonoBehaviour {
     {
         _isZooming = true;
         float timer = 0;
-        float initalSize = Camera.main.orthographicSize;
+        float initialSize = Camera.main.orthographicSize;
         while (timer <= _timeDistorted)
         {
             timer += Time.deltaTime;
             float val = timer * 100f / (_timeDistorted * 100f);
-            Camera.main.orthographicSize = Mathf.Lerp(initalSize, targetSize, val);
+            Camera.main.orthographicSize = Mathf.Lerp(initialSize, targetSize, val);
             yield return null;
         }
         _isZooming = false;

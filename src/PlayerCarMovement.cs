@@ -59,7 +59,7 @@ public class PlayerCarMovement : MonoBehaviour
         get { return InControl.InputManager.ActiveDevice.Action1.IsPressed || Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow); }
     }
 
-    public bool InputIsBreaking {
+    public bool InputIsBraking {
         get { return InControl.InputManager.ActiveDevice.Action2.IsPressed || Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow); }
     }
 
@@ -138,7 +138,7 @@ public class PlayerCarMovement : MonoBehaviour
         {
             _speed += _inputSpeed;
         }
-        else if (InputIsBreaking)
+        else if (InputIsBraking)
         {
             _speed -= _inputSpeed * _speedReduction;
         }
@@ -160,7 +160,7 @@ public class PlayerCarMovement : MonoBehaviour
         }
     }
 
-	private void alginToGrid()
+	private void alignToGrid()
 	{
         foreach (Vector3 dir in _alignedDirections)
         {
@@ -181,20 +181,20 @@ public class PlayerCarMovement : MonoBehaviour
         {
             _isRotating = true;
 
-            Quaternion _targetRotation = _rb.rotation * deltaRotation;
+            Quaternion targetRotation = _rb.rotation * deltaRotation;
 
-            float _timer = 0;
-            float _rotationTime = 0.3f;
+            float timer = 0;
+            float rotationTime = 0.3f;
 
-            while (_timer <= _rotationTime)
+            while (timer <= rotationTime)
             {
                 if( _isTurning)
                 {
                     break;
                 }
-                _timer += Time.deltaTime;
-                float val = ((100f * (_timer * 100f) / (_rotationTime * 100f)) / 100f);
-                _rb.MoveRotation(Quaternion.Lerp(_rb.rotation, _targetRotation, val));
+                timer += Time.deltaTime;
+                float val = ((100f * (timer * 100f) / (rotationTime * 100f)) / 100f);
+                _rb.MoveRotation(Quaternion.Lerp(_rb.rotation, targetRotation, val));
 
                 _currentDirection = transform.forward;
                 yield return null;
@@ -228,7 +228,7 @@ public class PlayerCarMovement : MonoBehaviour
         }
         else if(!_isSliding)
         {
-            alginToGrid();
+            alignToGrid();
         }
     }
 }
