@@ -94,9 +94,7 @@ public class AICar : MonoBehaviour {
         // The car holds still while blocked or while it holds a red light. FixedUpdate clears the
         // light once it turns green.
         if (!_isCarInFront && redLight == null) {
-            float speed = carSpeed;
-
-            moveStraight(speed);
+            moveStraight(carSpeed);
         }
     }
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public class FPSCounter : MonoBehaviour {
-    public FPSCounter() {
-    }
 	// Update is called once per frame
 	void Update () {
         // Exponential moving average with weight 0.1, smoothing frame time over roughly ten

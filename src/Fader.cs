@@ -25,7 +25,7 @@ public class Fader : MonoBehaviour {
             timer += Time.deltaTime;
             // Equals timer / FadeTimer. With FadeTimer 3, alpha reaches 1 after three seconds.
             float alpha = (100/FadeTimer) * timer / 100;
-            imageSpriteRenderer.color = new Color(1, 1, 1, 0 + alpha);
+            imageSpriteRenderer.color = new Color(1, 1, 1, alpha);
             yield return null;
         }
         StartCoroutine(FadeOut());

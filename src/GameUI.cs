@@ -4,6 +4,4 @@ using UnityEngine;
 /// Has no behaviour of its own.
 /// </summary>
 public class GameUI : MonoBehaviour {
-    public GameUI() {
-    }
 }

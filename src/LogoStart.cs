@@ -22,7 +22,7 @@ public class LogoStart : MonoBehaviour {
         {
             timer += Time.deltaTime;
             float alpha = 100 / FadeTimer * timer / 100;
-            imageSpriteRenderer.color = new Color(1, 1, 1, 0 + alpha);
+            imageSpriteRenderer.color = new Color(1, 1, 1, alpha);
             yield return null;
         }
         StartCoroutine(FadeOut());

@@ -10,7 +10,7 @@ public class LootSpawn : MonoBehaviour
 
     void Awake()
     {
-        _isTraining = Level.SelfLevel.CurrentDifficultyLevel == 0 ? true : false;
+        _isTraining = Level.SelfLevel.CurrentDifficultyLevel == 0;
     }
 
     void OnDrawGizmos()

@@ -78,7 +78,7 @@ public class SettingsMenu : MonoBehaviour
 
     public static bool GetAudioSetting()
     {
-        return PlayerPrefs.GetInt(KEY_AUDIO, 1) > 0 ? true : false;
+        return PlayerPrefs.GetInt(KEY_AUDIO, 1) > 0;
     }
 
     private void refreshVFXButtons()
