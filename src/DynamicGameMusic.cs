@@ -74,8 +74,8 @@ public class DynamicGameMusic : MonoBehaviour {
 
         while (timer <= increaseTimer) {
             timer += Time.deltaTime;
-            // Equals timer / increaseTimer. The last frame can push it past 1, which Lerp clamps.
-            float val = (timer * 100) / (increaseTimer * 100);
+            // The last frame can push val past 1, which Lerp clamps.
+            float val = timer / increaseTimer;
             _audioSource.volume = Mathf.Lerp(0, _initialVolume, val);
             yield return null;
         }
@@ -87,7 +87,7 @@ public class DynamicGameMusic : MonoBehaviour {
 
         while (timer <= decreaseTimer) {
             timer += Time.deltaTime;
-            float val = (timer * 100) / (decreaseTimer * 100);
+            float val = timer / decreaseTimer;
             // Fades down to 0.05, not to silence, over two seconds.
             _audioSource.volume = Mathf.Lerp(_initialVolume, 0.05f, val);
             yield return null;
@@ -100,7 +100,7 @@ public class DynamicGameMusic : MonoBehaviour {
 
 		while (timer <= _distortionChangeTimer) {
 			timer += Time.deltaTime;
-			float val = (timer * 100) / (_distortionChangeTimer * 100);
+			float val = timer / _distortionChangeTimer;
 			// Lerping from the current level each frame makes the change ease out instead of
 			// moving linearly.
 			_audioDistortionFilter.distortionLevel = Mathf.Lerp(_audioDistortionFilter.distortionLevel, target, val);

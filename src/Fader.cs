@@ -23,8 +23,8 @@ public class Fader : MonoBehaviour {
         float timer = 0.0f;
         while (timer <= FadeTimer) {
             timer += Time.deltaTime;
-            // Equals timer / FadeTimer. With FadeTimer 3, alpha reaches 1 after three seconds.
-            float alpha = (100/FadeTimer) * timer / 100;
+            // With FadeTimer 3, alpha reaches 1 after three seconds.
+            float alpha = timer / FadeTimer;
             imageSpriteRenderer.color = new Color(1, 1, 1, alpha);
             yield return null;
         }

@@ -279,7 +279,7 @@ public class Level : MonoBehaviour {
         while (timer <= _fadeTimer)
         {
             timer += Time.deltaTime;
-            float scale = (100 / _fadeTimer * timer / 100);
+            float scale = timer / _fadeTimer;
             blur.Amount = scale;
             blur.Downscaling = 1f + scale;
             vig.Darkness += scale;

@@ -21,7 +21,7 @@ public class LogoStart : MonoBehaviour {
         while (timer <= FadeTimer)
         {
             timer += Time.deltaTime;
-            float alpha = 100 / FadeTimer * timer / 100;
+            float alpha = timer / FadeTimer;
             imageSpriteRenderer.color = new Color(1, 1, 1, alpha);
             yield return null;
         }

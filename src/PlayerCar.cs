@@ -279,7 +279,7 @@ public class PlayerCar : MonoBehaviour {
         while (timer <= _timeDistorted)
         {
             timer += Time.deltaTime;
-            float val = timer * 100f / (_timeDistorted * 100f);
+            float val = timer / _timeDistorted;
             Camera.main.orthographicSize = Mathf.Lerp(initialSize, targetSize, val);
             yield return null;
         }

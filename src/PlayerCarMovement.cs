@@ -193,7 +193,7 @@ public class PlayerCarMovement : MonoBehaviour
                     break;
                 }
                 timer += Time.deltaTime;
-                float val = ((100f * (timer * 100f) / (rotationTime * 100f)) / 100f);
+                float val = timer / rotationTime;
                 _rb.MoveRotation(Quaternion.Lerp(_rb.rotation, targetRotation, val));
 
                 _currentDirection = transform.forward;

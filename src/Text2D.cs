@@ -39,9 +39,8 @@ public class Text2D : MonoBehaviour
         while (timer <= LifeTime)
         {
             timer += Time.deltaTime;
-            // Reduces to timer / LifeTime, the elapsed fraction: with LifeTime 3 and timer 1.5 it
-            // is 0.5, so alpha becomes 0.5.
-            float value = 100f * (timer * 100f) / (LifeTime * 100f) / 100f;
+            // The elapsed fraction: with LifeTime 3 and timer 1.5 it is 0.5, so alpha becomes 0.5.
+            float value = timer / LifeTime;
 
             transform.position += transform.up;
             Color color = _text.color;

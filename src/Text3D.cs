@@ -26,9 +26,9 @@ public class Text3D : MonoBehaviour
         while (timer <= LifeTime)
         {
             timer += Time.deltaTime;
-            // Reduces to timer / LifeTime, so each frame's step grows: with LifeTime 5 and timer
-            // 2.5 the object moves half of transform.up.
-            float value = timer * 100f / (LifeTime * 100f);
+            // The step grows with the elapsed fraction: with LifeTime 5 and timer 2.5 the object
+            // moves half of transform.up.
+            float value = timer / LifeTime;
             transform.position += transform.up * value;
             yield return null;
         }
