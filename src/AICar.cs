@@ -56,9 +56,8 @@ public class AICar : MonoBehaviour {
                 }
 
                 // The turn limit is the crossing's own.
-                Crossing parentCrossing = crossing.GetComponentInParent<Crossing>();
-                if (parentCrossing != null) {
-                    maxNoOfTurns = parentCrossing.MaxNumberOfTurns;
+                if (crossing.ParentCrossing != null) {
+                    maxNoOfTurns = crossing.ParentCrossing.MaxNumberOfTurns;
                 }
 
                 // Integer Random.Range excludes the upper bound, so idx is always a valid index.

@@ -11,6 +11,10 @@ public class AINode : MonoBehaviour {
 
     private Crossing parentCrossing;
 
+    public Crossing ParentCrossing {
+        get { return parentCrossing; }
+    }
+
     /// <summary>
     /// Zero means the node has no Crossing parent, and AICar treats that as a fresh crossing.
     /// </summary>
